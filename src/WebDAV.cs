@@ -1,0 +1,159 @@
+using System;
+using System.Linq;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Security.Permissions;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace DSBackstageAddIn
+{
+    class WebDAV
+    {
+        enum InternetCookieState
+        {
+            COOKIE_STATE_UNKNOWN = 0x0,
+            COOKIE_STATE_ACCEPT = 0x1,
+            COOKIE_STATE_PROMPT = 0x2,
+            COOKIE_STATE_LEASH = 0x3,
+            COOKIE_STATE_DOWNGRADE = 0x4,
+            COOKIE_STATE_REJECT = 0x5,
+            COOKIE_STATE_MAX = 0x5
+        }
+        private const int INTERNET_COOKIE_HTTPONLY = 0x00002000;
+
+        [DllImport("wininet.dll", EntryPoint = "InternetSetCookieEx", SetLastError = true)]
+        static extern InternetCookieState InternetSetCookieEx(string lpszUrl, string lpszCookieName, string lpszCookieData, int dwFlags, int dwReserved);
+
+        private Word.Application application;
+
+        public WebDAV()
+        {
+            application = Globals.ThisAddIn.Application;
+        }
+
+        /// <summary>
+        /// this function is the top level entry to build a documents and then open it.
+        /// </summary>
+        /// <param name="url"></param>
+        [PermissionSetAttribute(SecurityAction.Demand, Name = "FullTrust")]
+        public void Open(string url, bool allowEditing, string cookie)
+        {
+            // An empty URL does nothing.
+            if (url.Length == 0)
+            {
+                return;
+            }
+
+            // give ourself a window so the user can see where they are in the meantime
+            application.Visible = true;
+
+            object objOpenThisNot0 = url;
+
+            object objOpenThisNot1 = Type.Missing;
+
+            // Opening read-only unless the ribbon checkbox allowed editing.
+            object readOnly = allowEditing ? false : true;
+            object isVisible = false;
+
+            // just use the defaults from here....
+
+            object objOpenThisNot3 = Type.Missing;
+            object objOpenThisNot4 = Type.Missing;
+            object objOpenThisNot5 = Type.Missing;
+            object objOpenThisNot6 = Type.Missing;
+            object objOpenThisNot7 = Type.Missing;
+            object objOpenThisNot8 = Type.Missing;
+            object objOpenThisNot9 = Type.Missing;
+
+            // This is the Open argument position that receives true here; all other unset ones
+            // take Word's defaults.
+            object objOpenThisNot10 = true;
+
+            object objOpenThisNot11 = Type.Missing;
+            object objOpenThisNot12 = Type.Missing;
+            object objOpenThisNot13 = Type.Missing;
+            object objOpenThisNot14 = Type.Missing;
+          
+            try
+            {
+                Word.Document doc;
+                // values passed by reference
+                doc = application.Documents.Open(ref objOpenThisNot0, ref objOpenThisNot1,
+                                            ref readOnly, ref isVisible,
+                                            ref objOpenThisNot3, ref objOpenThisNot4,
+                                            ref objOpenThisNot5, ref objOpenThisNot6,
+                                            ref objOpenThisNot7, ref objOpenThisNot8, ref objOpenThisNot9,
+                                            ref objOpenThisNot10, ref objOpenThisNot11, ref objOpenThisNot12,
+                                            ref objOpenThisNot13, ref objOpenThisNot14); 
+                
+
+                if (doc != null)
+                {
+                    doc.Activate();
+                }
+            }
+
+            catch (COMException ex)
+            {
+
+                // 2148144800 bad file format
+                uint errorCode = unchecked((uint)ex.ErrorCode);
+                // This code is reported as the bad-file-format error; the message names the URL's
+                // extension.
+                if (errorCode == 0x800A16A0)
+                {
+                    string ext = System.IO.Path.GetExtension(url);
+                    String message = String.Format(Properties.Resources.badFileFormat, ext);
+                    System.Windows.Forms.MessageBox.Show(message);
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("Open exception: " + ex.ToString());
+                }
+            }
+            catch (Exception e)
+            {
+                System.Windows.Forms.MessageBox.Show("Open exception: " + e.ToString());
+            }
+        }
+  
+        public void SaveAs(string documentURL, Word.WdSaveFormat saveFormat)
+        {
+
+            // With no document open, saving silently does nothing.
+            if (application.Documents.Count >= 1)
+            {
+                Word.Document currentDocument = application.ActiveDocument;
+
+    object objSaveAs1 = (object)documentURL;
+    object objSaveAs2 = (object)saveFormat;
+    object objSaveAs3 = Type.Missing;
+    object objSaveAs4 = Type.Missing;
+    // The fifth argument (AddToRecentFiles) is false so the server URL is kept out of the recent
+    // list.
+    object objSaveAs5 = false;
+    object objSaveAs6 = Type.Missing;
+    object objSaveAs7 = Type.Missing;
+    object objSaveAs8 = Type.Missing;
+    object objSaveAs9 = Type.Missing;
+    object objSaveAs10 = Type.Missing;
+    object objSaveAs11 = Type.Missing;
+    object objSaveAs12 = Type.Missing;
+    object objSaveAs13 = Type.Missing;
+    object objSaveAs14 = Type.Missing;
+    object objSaveAs15 = Type.Missing;
+    object objSaveAs16 = Type.Missing;
+    object objSaveAs17 = Type.Missing;
+    
+
+    ((Word._Document)currentDocument).SaveAs2(ref objSaveAs1,
+        ref objSaveAs2, ref objSaveAs3, ref objSaveAs4,
+        ref objSaveAs5, ref objSaveAs6, ref objSaveAs7,
+        ref objSaveAs8, ref objSaveAs9, ref objSaveAs10,
+        ref objSaveAs11, ref objSaveAs12, ref objSaveAs13,
+        ref objSaveAs14, ref objSaveAs15, ref objSaveAs16,
+        ref objSaveAs17);
+    }
+        }
+    }
+}
