@@ -339,6 +339,8 @@ namespace DSBackstageAddIn
                     sourceServerURL = StripDSWeb(text);
                     break;
             }
+            // Word keeps the getters' answers (e.g. IsButtonEnabled) until the ribbon is invalidated.
+            ribbon.Invalidate();
         }
 
         public string GetServerText(IRibbonControl control)

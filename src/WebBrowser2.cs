@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Security.Permissions;
+using System.Runtime.InteropServices;
 
 namespace DSBackstageAddIn
 {
@@ -104,5 +105,65 @@ namespace DSBackstageAddIn
         private string frameValue;
         private int statusCodeValue;
         private bool cancelValue;
+    }
+
+    /// <summary>A WebBrowser that also raises Internet Explorer's NavigateError.</summary>
+    public class WebBrowser2 : WebBrowser
+    {
+        private AxHost.ConnectionPointCookie cookie;
+        private WebBrowser2EventHelper helper;
+
+        public event WebBrowserNavigateErrorEventHandler NavigateError;
+
+        [PermissionSetAttribute(SecurityAction.LinkDemand, Name = "FullTrust")]
+        protected override void CreateSink()
+        {
+            base.CreateSink();
+            helper = new WebBrowser2EventHelper(this);
+            cookie = new AxHost.ConnectionPointCookie(this.ActiveXInstance, helper, typeof(DWebBrowserEvents2));
+        }
+
+        [PermissionSetAttribute(SecurityAction.LinkDemand, Name = "FullTrust")]
+        protected override void DetachSink()
+        {
+            if (cookie != null)
+            {
+                cookie.Disconnect();
+                cookie = null;
+            }
+            base.DetachSink();
+        }
+
+        protected virtual void OnNavigateError(WebBrowserNavigateErrorEventArgs e)
+        {
+            if (NavigateError != null)
+            {
+                NavigateError(this, e);
+            }
+        }
+
+        private class WebBrowser2EventHelper : StandardOleMarshalObject, DWebBrowserEvents2
+        {
+            private WebBrowser2 parent;
+
+            public WebBrowser2EventHelper(WebBrowser2 parent)
+            {
+                this.parent = parent;
+            }
+
+            public void NavigateError(object pDisp, ref object url, ref object frame, ref object statusCode, ref bool cancel)
+            {
+                WebBrowserNavigateErrorEventArgs e = new WebBrowserNavigateErrorEventArgs((string)url, (string)frame, (int)statusCode, cancel);
+                parent.OnNavigateError(e);
+                cancel = e.Cancel;
+            }
+        }
+    }
+
+    [ComImport, Guid("34A715A0-6587-11D0-924A-0020AFC7AC4D"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface DWebBrowserEvents2
+    {
+        [DispId(271)]
+        void NavigateError([In, MarshalAs(UnmanagedType.IDispatch)] object pDisp, [In] ref object URL, [In] ref object frame, [In] ref object statusCode, [In, Out] ref bool cancel);
     }
 }
