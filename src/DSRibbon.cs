@@ -100,6 +100,8 @@ namespace DSBackstageAddIn
             // Modal: returns only after the page calls ObjectSelected or Cancel, the user closes
             // the form, or a 403, 404 or offline error closes it.
             form.ShowDialog();
+            // A modal form is not disposed by closing it; its results stay readable in fields.
+            form.Dispose();
             
             // The user aborted the navigation in progress
             if (form.WasNavigationAborted())
@@ -180,6 +182,8 @@ namespace DSBackstageAddIn
             form.TextAfterNavigated = Properties.Resources.browserCaptionSave;
 
             form.ShowDialog();
+            // A modal form is not disposed by closing it; its results stay readable in fields.
+            form.Dispose();
             
             // The user aborted the navigation in progress
             if (form.WasNavigationAborted())

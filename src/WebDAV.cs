@@ -44,6 +44,14 @@ namespace DSBackstageAddIn
                 return;
             }
 
+            // The caller's session cookie is set for the document's URL so Word opens it within
+            // that session.
+            if (cookie != null)
+            {
+                CookieParser parsedCookie = new CookieParser(cookie);
+                InternetSetCookieEx(url, parsedCookie.GetCookieName(), parsedCookie.GetCookieData(), INTERNET_COOKIE_HTTPONLY, 0);
+            }
+
             // give ourself a window so the user can see where they are in the meantime
             application.Visible = true;
 

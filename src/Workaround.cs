@@ -20,6 +20,8 @@ namespace DSBackstageAddIn
             {
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 System.Diagnostics.Debug.WriteLine("Workaround response: " + response.StatusDescription);
+                // Closing hands the kept-alive connection back for the following requests.
+                response.Close();
             }
             catch (Exception e)
             {
