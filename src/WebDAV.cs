@@ -55,44 +55,43 @@ namespace DSBackstageAddIn
             // give ourself a window so the user can see where they are in the meantime
             application.Visible = true;
 
-            object objOpenThisNot0 = url;
+            object fileName = url;
 
-            object objOpenThisNot1 = Type.Missing;
+            object confirmConversions = Type.Missing;
 
             // Opening read-only unless the ribbon checkbox allowed editing.
             object readOnly = allowEditing ? false : true;
-            object isVisible = false;
+            object addToRecentFiles = false;
 
             // just use the defaults from here....
 
-            object objOpenThisNot3 = Type.Missing;
-            object objOpenThisNot4 = Type.Missing;
-            object objOpenThisNot5 = Type.Missing;
-            object objOpenThisNot6 = Type.Missing;
-            object objOpenThisNot7 = Type.Missing;
-            object objOpenThisNot8 = Type.Missing;
-            object objOpenThisNot9 = Type.Missing;
+            object passwordDocument = Type.Missing;
+            object passwordTemplate = Type.Missing;
+            object revert = Type.Missing;
+            object writePasswordDocument = Type.Missing;
+            object writePasswordTemplate = Type.Missing;
+            object format = Type.Missing;
+            object encoding = Type.Missing;
 
-            // This is the Open argument position that receives true here; all other unset ones
-            // take Word's defaults.
-            object objOpenThisNot10 = true;
+            // The document is opened visible; all other unset arguments take Word's defaults.
+            object visible = true;
 
-            object objOpenThisNot11 = Type.Missing;
-            object objOpenThisNot12 = Type.Missing;
-            object objOpenThisNot13 = Type.Missing;
-            object objOpenThisNot14 = Type.Missing;
+            object openAndRepair = Type.Missing;
+            object documentDirection = Type.Missing;
+            object noEncodingDialog = Type.Missing;
+            object xmlTransform = Type.Missing;
           
             try
             {
                 Word.Document doc;
                 // values passed by reference
-                doc = application.Documents.Open(ref objOpenThisNot0, ref objOpenThisNot1,
-                                            ref readOnly, ref isVisible,
-                                            ref objOpenThisNot3, ref objOpenThisNot4,
-                                            ref objOpenThisNot5, ref objOpenThisNot6,
-                                            ref objOpenThisNot7, ref objOpenThisNot8, ref objOpenThisNot9,
-                                            ref objOpenThisNot10, ref objOpenThisNot11, ref objOpenThisNot12,
-                                            ref objOpenThisNot13, ref objOpenThisNot14); 
+                doc = application.Documents.Open(ref fileName, ref confirmConversions,
+                                            ref readOnly, ref addToRecentFiles,
+                                            ref passwordDocument, ref passwordTemplate,
+                                            ref revert, ref writePasswordDocument,
+                                            ref writePasswordTemplate, ref format, ref encoding,
+                                            ref visible, ref openAndRepair, ref documentDirection,
+                                            ref noEncodingDialog, ref xmlTransform); 
                 
 
                 if (doc != null)
