@@ -132,35 +132,35 @@ namespace DSBackstageAddIn
             {
                 Word.Document currentDocument = application.ActiveDocument;
 
-    object objSaveAs1 = (object)documentURL;
-    object objSaveAs2 = (object)saveFormat;
-    object objSaveAs3 = Type.Missing;
-    object objSaveAs4 = Type.Missing;
-    // The fifth argument (AddToRecentFiles) is false so the server URL is kept out of the recent
-    // list.
-    object objSaveAs5 = false;
-    object objSaveAs6 = Type.Missing;
-    object objSaveAs7 = Type.Missing;
-    object objSaveAs8 = Type.Missing;
-    object objSaveAs9 = Type.Missing;
-    object objSaveAs10 = Type.Missing;
-    object objSaveAs11 = Type.Missing;
-    object objSaveAs12 = Type.Missing;
-    object objSaveAs13 = Type.Missing;
-    object objSaveAs14 = Type.Missing;
-    object objSaveAs15 = Type.Missing;
-    object objSaveAs16 = Type.Missing;
-    object objSaveAs17 = Type.Missing;
-    
+                object fileName = documentURL;
+                object fileFormat = saveFormat;
+                object lockComments = Type.Missing;
+                object password = Type.Missing;
+                // The fifth argument (AddToRecentFiles) is false so the server URL is kept out of the recent
+                // list.
+                object addToRecentFiles = false;
+                object writePassword = Type.Missing;
+                object readOnlyRecommended = Type.Missing;
+                object embedTrueTypeFonts = Type.Missing;
+                object saveNativePictureFormat = Type.Missing;
+                object saveFormsData = Type.Missing;
+                object saveAsAOCELetter = Type.Missing;
+                object encoding = Type.Missing;
+                object insertLineBreaks = Type.Missing;
+                object allowSubstitutions = Type.Missing;
+                object lineEnding = Type.Missing;
+                object addBiDiMarks = Type.Missing;
+                object compatibilityMode = Type.Missing;
+                
 
-    ((Word._Document)currentDocument).SaveAs2(ref objSaveAs1,
-        ref objSaveAs2, ref objSaveAs3, ref objSaveAs4,
-        ref objSaveAs5, ref objSaveAs6, ref objSaveAs7,
-        ref objSaveAs8, ref objSaveAs9, ref objSaveAs10,
-        ref objSaveAs11, ref objSaveAs12, ref objSaveAs13,
-        ref objSaveAs14, ref objSaveAs15, ref objSaveAs16,
-        ref objSaveAs17);
-    }
+                currentDocument.SaveAs2(ref fileName,
+                    ref fileFormat, ref lockComments, ref password,
+                    ref addToRecentFiles, ref writePassword, ref readOnlyRecommended,
+                    ref embedTrueTypeFonts, ref saveNativePictureFormat, ref saveFormsData,
+                    ref saveAsAOCELetter, ref encoding, ref insertLineBreaks,
+                    ref allowSubstitutions, ref lineEnding, ref addBiDiMarks,
+                    ref compatibilityMode);
+            }
         }
     }
 }

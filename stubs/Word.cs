@@ -85,17 +85,7 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    public interface _Document
-    {
-        void SaveAs2(ref object FileName, ref object FileFormat, ref object LockComments, ref object Password,
-            ref object AddToRecentFiles, ref object WritePassword, ref object ReadOnlyRecommended,
-            ref object EmbedTrueTypeFonts, ref object SaveNativePictureFormat, ref object SaveFormsData,
-            ref object SaveAsAOCELetter, ref object Encoding, ref object InsertLineBreaks,
-            ref object AllowSubstitutions, ref object LineEnding, ref object AddBiDiMarks,
-            ref object CompatibilityMode);
-    }
-
-    public class Document : _Document
+    public class Document
     {
         private readonly Application application;
 
