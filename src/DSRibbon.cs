@@ -57,10 +57,9 @@ namespace DSBackstageAddIn
         {
             this.ribbon = ribbonUI;
 
-            Word.Application word = Globals.ThisAddIn.Application;
             // Lookup ignores its argument, so the initial save format is always .docx whatever
             // Word's default is.
-            saveFormat = WordSaveFormatMap.Lookup(word.DefaultSaveFormat);
+            saveFormat = WordSaveFormatMap.Lookup(Globals.ThisAddIn.Application.DefaultSaveFormat);
         }
 
         #endregion
@@ -71,10 +70,8 @@ namespace DSBackstageAddIn
             // instead of browsing.
             if (sourceServerURL.Equals(serverPrompt) || (!sourceServerURL.StartsWith("http://") && !sourceServerURL.StartsWith("https://")))
             {
-                string s1 = Properties.Resources.invalidServerURL;
-                string s2 = "https://server1.example/docushare";
-                string s3 = "http://server2.example:8080/docushare";
-                MessageBox.Show(s1 + Environment.NewLine + Environment.NewLine + s2 + Environment.NewLine + s3);
+                MessageBox.Show(Properties.Resources.invalidServerURL + Environment.NewLine + Environment.NewLine
+                    + "https://server1.example/docushare" + Environment.NewLine + "http://server2.example:8080/docushare");
                 return;
             }
 
@@ -159,10 +156,8 @@ namespace DSBackstageAddIn
             // Same validation as the open path; the two URLs are chosen independently.
             if (destServerURL.Equals(serverPrompt) || (!destServerURL.StartsWith("http://") && !destServerURL.StartsWith("https://")))
             {
-                string s1 = Properties.Resources.invalidServerURL;
-                string s2 = "https://server1.example/docushare";
-                string s3 = "http://server2.example:8080/docushare";
-                MessageBox.Show(s1 + Environment.NewLine + Environment.NewLine + s2 + Environment.NewLine + s3);
+                MessageBox.Show(Properties.Resources.invalidServerURL + Environment.NewLine + Environment.NewLine
+                    + "https://server1.example/docushare" + Environment.NewLine + "http://server2.example:8080/docushare");
                 return;
             }
 
@@ -305,8 +300,7 @@ namespace DSBackstageAddIn
         {
             int format;
             // Ids that fail to parse leave the previous format unchanged.
-            bool success = Int32.TryParse(selectedId, out format);
-            if (success)
+            if (Int32.TryParse(selectedId, out format))
             {
                 saveFormat = (Word.WdSaveFormat)format;
             }

@@ -28,10 +28,7 @@ namespace DSBackstageAddIn
             {
                 extension = _filename.Substring(i);
             }
-            string custExtension = "";
-
-            WordSaveFormat wsf = WordSaveFormatMap.Lookup(saveFormat);
-            custExtension = wsf.GetExtension();
+            string custExtension = WordSaveFormatMap.Lookup(saveFormat).GetExtension();
 
             // The comparison is case-sensitive, so ".DOCX" still gets ".docx" appended.
             if (!custExtension.Equals(extension))

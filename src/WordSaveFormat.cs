@@ -55,9 +55,7 @@ namespace DSBackstageAddIn
         /// </summary>
         public static Word.WdSaveFormat Lookup(string defaultSaveFormat)
         {
-            Word.WdSaveFormat preferredSaveFormat = Word.WdSaveFormat.wdFormatXMLDocument;
-
-            return preferredSaveFormat;
+            return Word.WdSaveFormat.wdFormatXMLDocument;
         }
 
         public static WordSaveFormat Lookup(Word.WdSaveFormat wsf)
